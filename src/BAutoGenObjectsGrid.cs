@@ -1,5 +1,3 @@
-using Effect2D;
-using Lean.Touch;
 using System.Collections.Generic;
 using UnityEngine;
 

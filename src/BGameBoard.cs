@@ -10,6 +10,7 @@ public class BGameBoard : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		SetupBoardVisual();
 	}
 
     // create board visual presentation

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using DG.Tweening;
 
-using UnityEngine.SceneManagement;
 using Lean.Localization;
 
 /// <summary>
