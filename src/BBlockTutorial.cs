@@ -255,7 +255,8 @@ public class BBlockTutorial : MonoBehaviour
             hintArea.fourLinesTransform.GetComponent<SpriteRendererGroup>().alpha = 0;
 
             DOTween.To (() => hintArea.fourLinesTransform.GetComponent<SpriteRendererGroup>().alpha,
-                    x => hintArea.fourLinesTransform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo);
+                    x => hintArea.fourLinesTransform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo)
+                .SetTarget (hintArea.fourLinesTransform.GetComponent<SpriteRendererGroup>());
 
             yield return new WaitForSeconds (1.6f);
 
@@ -287,7 +288,8 @@ public class BBlockTutorial : MonoBehaviour
             hintArea.firstStepTransform.transform.GetComponentInChildren<CanvasGroup>().DOFade (1, 0.3f);
 
             DOTween.To (() => hintArea.firstStepTransform.GetComponent<SpriteRendererGroup>().alpha,
-                    x => hintArea.firstStepTransform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo);
+                    x => hintArea.firstStepTransform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo)
+                .SetTarget (hintArea.firstStepTransform.GetComponent<SpriteRendererGroup>());
 
             yield return new WaitForSeconds (0.3f);
         }
@@ -378,7 +380,8 @@ public class BBlockTutorial : MonoBehaviour
                 hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha = 00;
                
                 DOTween.To (() => hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha,
-                        x => hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo);
+                        x => hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo)
+                .SetTarget (hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>());
 
             }
             else
@@ -387,7 +390,8 @@ public class BBlockTutorial : MonoBehaviour
                 hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha = 00;
               
                 DOTween.To (() => hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha,
-                        x => hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo);
+                        x => hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo)
+                .SetTarget (hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>());
             }
 
             

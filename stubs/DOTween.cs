@@ -24,7 +24,7 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        internal object target;                 // what DOKill / IsTweening match (null for DOTween.To)
+        internal object target;                 // what DOKill / IsTweening match (null for DOTween.To unless SetTarget)
         internal float duration, elapsed;       // elapsed: time into the current loop
         internal int loops = 1, loopsDone;      // loops -1: endless
         internal LoopType loopType;
@@ -177,6 +177,8 @@ namespace DG.Tweening
         }
 
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.relative = isRelative; return t; }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
 
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {

@@ -569,7 +569,7 @@ namespace UnityEngine
                 foreach (object o in list) copy.Add(Map(o, map));
                 return copy;
             }
-            if (type.Assembly != typeof(object).Assembly && (type.IsSerializable || type.Assembly == typeof(Object).Assembly))
+            if (type.Assembly != typeof(object).Assembly && (type.IsDefined(typeof(SerializableAttribute), false) || type.Assembly == typeof(Object).Assembly))
             {
                 object copy = Activator.CreateInstance(type, true);
                 map[value] = copy;
