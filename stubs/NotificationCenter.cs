@@ -15,13 +15,11 @@ public class NotificationCenter
 
     public class Notification
     {
-        public Component sender;
         public string name;
         public Hashtable data;
 
-        public Notification(Component sender, string name, Hashtable data = null)
+        public Notification(string name, Hashtable data = null)
         {
-            this.sender = sender;
             this.name = name;
             this.data = data;
         }
@@ -33,14 +31,9 @@ public class NotificationCenter
         if (!list.Contains(observer)) list.Add(observer);
     }
 
-    public void RemoveObserver(Component observer, string name)
-    {
-        if (observers.TryGetValue(name, out List<Component> list)) list.Remove(observer);
-    }
+    public void PostNotification(Component sender, string name) => PostNotification(new Notification(name));
 
-    public void PostNotification(Component sender, string name) => PostNotification(new Notification(sender, name));
-
-    public void PostNotification(Component sender, string name, Hashtable data) => PostNotification(new Notification(sender, name, data));
+    public void PostNotification(Component sender, string name, Hashtable data) => PostNotification(new Notification(name, data));
 
     public void PostNotification(Notification notification)
     {

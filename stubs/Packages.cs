@@ -13,12 +13,11 @@ namespace Lean.Localization
     }
 }
 
-// ---- TextMesh Pro: the text component, holding its text and font size (drawing is not simulated).
+// ---- TextMesh Pro: the text component, holding its font size (drawing is not simulated).
 namespace TMPro
 {
     public class TMP_Text : MonoBehaviour
     {
-        public string text { get; set; } = "";
         public float fontSize { get; set; } = 36;
     }
 

@@ -61,7 +61,6 @@ namespace UnityEngine
         [NotCopied] bool active = true;
         [NotCopied] Transform ownTransform;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
@@ -133,7 +132,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!EngineHost.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Debug.Log("SendMessage " + methodName + " has no receiver!");
         }
     }
 
@@ -162,7 +161,7 @@ namespace UnityEngine
         {
             bool received = false;
             for (Transform t = transform; t != null; t = t.parent) received |= EngineHost.Send(t.gameObject, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!received && options == SendMessageOptions.RequireReceiver) Debug.Log("SendMessage " + methodName + " has no receiver!");
         }
     }
 
@@ -193,7 +192,6 @@ namespace UnityEngine
             else co.done = true;
             return co;
         }
-        public void StopAllCoroutines() { foreach (var c in EngineHost.coroutines.Where(c => c.owner == this)) c.done = true; }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -227,7 +225,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-        public void SetSiblingIndex(int index) { if (parentTransform == null) return; parentTransform.children.Remove(this); parentTransform.children.Insert(index, this); }
         public Transform Find(string path)
         {
             Transform t = this;
@@ -267,11 +264,8 @@ namespace UnityEngine
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint(p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint(p); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -330,20 +324,17 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
     }
 
-    public struct Resolution { public int width, height, refreshRate; }
+    public struct Resolution { public int width, height; }
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi { get; set; } = 326;
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
     }
 
     public static class Debug
     {
         public static void Log(object message) { EngineHost.log.Add(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Log(message); }
     }
 
     public static class EngineHost
@@ -524,7 +515,7 @@ namespace UnityEngine
         {
             var g = new GameObject(src.name, src is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             g.name = parent == null ? src.name + "(Clone)" : src.name;
-            g.tag = src.gameObject.tag; g.layer = src.gameObject.layer;
+            g.tag = src.gameObject.tag;
             g.SetActiveQuietly(src.gameObject.activeSelf);
             map[src.gameObject] = g; map[src] = g.transform;
             foreach (Component c in src.gameObject.components) if (!(c is Transform)) map[c] = g.Attach(c.GetType());
@@ -541,7 +532,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NotCopiedAttribute))) continue;
-                    if (!engineType && !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized) continue;
+                    if (!engineType && !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if (!engineType && (typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(IDictionary).IsAssignableFrom(f.FieldType))) continue;
                     f.SetValue(to, Map(f.GetValue(from), map));
                 }

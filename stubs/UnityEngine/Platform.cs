@@ -9,7 +9,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage { Chinese, English, Korean, ChineseSimplified, ChineseTraditional, Unknown }
+    public enum SystemLanguage { Chinese, English }
 
     public static class Application
     {
@@ -37,22 +37,16 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         static T Get<T>(string key, T defaultValue) { return prefs.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static void SetFloat(string key, float value) { prefs[key] = value; }
         public static void SetString(string key, string value) { prefs[key] = value; }
         public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
     }
 
     public class TextAsset : Object
     {
         byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public byte[] bytes { get { return data; } }
         public string text { get { using (var r = new StreamReader(new MemoryStream(data), System.Text.Encoding.UTF8, true)) return r.ReadToEnd(); } }
@@ -106,15 +100,14 @@ namespace UnityEngine
     // nothing, so no purchase, price or sign-in ever comes back to the game.
     public class AndroidJavaObject
     {
-        public struct RecordedCall { public string className, method; public object[] args; }
+        public struct RecordedCall { public string method; public object[] args; }
         public static readonly List<RecordedCall> calls = new List<RecordedCall>();
 
-        public readonly string className;
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
 
         public void Call(string methodName, params object[] args)
         {
-            calls.Add(new RecordedCall { className = className, method = methodName, args = args ?? new object[] { null } });
+            calls.Add(new RecordedCall { method = methodName, args = args ?? new object[] { null } });
         }
         public ReturnType GetStatic<ReturnType>(string fieldName)
         {
@@ -131,8 +124,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -141,8 +133,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     public sealed class Canvas : Behaviour
@@ -218,31 +209,23 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
-    // Plays on the unscaled clock, as audio ignores Time.timeScale; every Play is recorded in `played`.
+    // Every Play is recorded in `played`.
     public sealed class AudioSource : Behaviour
     {
         public static readonly List<(string name, float length)> played = new List<(string, float)>();
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        [NotCopied] float startedAt = float.NaN;
-        public bool isPlaying
-        {
-            get { return clip && isActiveAndEnabled && !float.IsNaN(startedAt) && (loop || Time.unscaledTime - startedAt < clip.length); }
-        }
         public void Play()
         {
             if (!clip || !isActiveAndEnabled) return;
-            startedAt = Time.unscaledTime;
             played.Add((clip.name, clip.length));
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's camera, physics raycast, colliders, renderers, materials, textures and sprites (UnityEngine).
-// The camera projects from its transform, its orthographicSize (or fieldOfView) and the Screen size; bounds are the
+// The (orthographic) camera projects from its transform, its orthographicSize and the Screen size; bounds are the
 // world axis-aligned boxes of local boxes; Physics.Raycast tests the oriented boxes of active, enabled BoxColliders.
 using System;
 using System.Collections.Generic;
@@ -10,10 +10,7 @@ namespace UnityEngine
     {
         const float near = 0.3f;   // Unity's default near clip plane: rays start there
 
-        // the stand-in's cameras start orthographic, as the game's are
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float aspect => (float)Screen.width / Screen.height;
 
         // the first active, enabled camera tagged "MainCamera"
@@ -27,22 +24,19 @@ namespace UnityEngine
             }
         }
 
-        // half height of the view at distance z in front of the camera
-        float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
-
         Vector3 ToCamera(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
         Vector3 ToWorld(Vector3 cam) => transform.position + transform.rotation * cam;
 
         // viewport (0..1, 0..1, z = distance along the camera's forward) <-> world
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
-            float h = HalfHeight(v.z);
+            float h = orthographicSize;
             return ToWorld(new Vector3((v.x * 2 - 1) * h * aspect, (v.y * 2 - 1) * h, v.z));
         }
         public Vector3 WorldToViewportPoint(Vector3 world)
         {
             Vector3 c = ToCamera(world);
-            float h = HalfHeight(c.z);
+            float h = orthographicSize;
             return new Vector3(c.x / (h * aspect) * 0.5f + 0.5f, c.y / h * 0.5f + 0.5f, c.z);
         }
 
@@ -56,7 +50,7 @@ namespace UnityEngine
         {
             Vector3 v = ScreenToViewportPoint(p);
             Vector3 start = ViewportToWorldPoint(new Vector3(v.x, v.y, near));
-            return new Ray(start, orthographic ? transform.forward : start - transform.position);
+            return new Ray(start, transform.forward);
         }
     }
 
@@ -72,7 +66,7 @@ namespace UnityEngine
                 if (!box.enabled || !box.Intersect(ray, out float t) || t > maxDistance) continue;
                 if (found && t >= hitInfo.distance) continue;
                 found = true;
-                hitInfo = new RaycastHit { collider = box, distance = t, point = ray.GetPoint(t) };
+                hitInfo = new RaycastHit { collider = box, distance = t };
             }
             return found;
         }
@@ -81,14 +75,13 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds => Bounds.OfLocalBox(transform, center, size);
+        public Bounds bounds => Bounds.OfLocalBox(transform, center, size);
 
         // slab test in the box's local space; t is the world distance along the (unit) ray direction
         internal bool Intersect(Ray ray, out float t)
@@ -130,7 +123,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         // the drawn box in the object's own space (unit box unless the host sets it)
@@ -189,12 +181,10 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        internal byte[] imageData;   // the bytes last loaded
-
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 
-        // reads the size from the PNG header (signature, then the IHDR chunk) and keeps the bytes
+        // reads the size from the PNG header (signature, then the IHDR chunk)
         public bool LoadImage(byte[] data)
         {
             byte[] sig = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
@@ -203,7 +193,6 @@ namespace UnityEngine
             if (data[12] != 'I' || data[13] != 'H' || data[14] != 'D' || data[15] != 'R') return false;
             width = ReadBigEndian(data, 16);
             height = ReadBigEndian(data, 20);
-            imageData = data;
             return true;
         }
 
@@ -212,14 +201,8 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }   // in pixels from the rect's bottom left, as in Unity
-        public float pixelsPerUnit { get; private set; }
-
         Sprite() { }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite();
     }
 }
