@@ -14,7 +14,7 @@ namespace Tests
         void CamAngleChanged() { count++; }
     }
 
-    // Jobs 9-14: the level ("chessboard") scene.
+    // Jobs 9-14 and 41: the level ("chessboard") scene.
     public class LevelSceneTests : EngineTest
     {
         BCameraPan pan;
@@ -282,6 +282,56 @@ namespace Tests
             Facing(0);
             Drag(0.2f);
             Facing(0);
+        }
+
+        // The finger held on board cell (x, y) of the start's level scene.
+        static void Hold(float x, float y)
+        {
+            mousePosition = BUIController.Instance.camPan.gameCamera.WorldToScreenPoint(Scenes.Cell(x, y));
+            mouseHeld = true;
+            RunSeconds(0.5f);
+        }
+
+        [Fact]
+        public void PushingTheBlockOntoTheTargetFinishesTheLevel()
+        {
+            ROPopoutController.isShowingPopout = false;
+            BLogicController.Instance.SetCurrentLevel(3);   // 6 by 6: block on (1, 1), bar on row 5, target on (5, 1)
+            RegisterScene("chessboard", 1, () => Scenes.BuildChessboard());
+            BChessGameController g = Scenes.BuildChessboard();
+            BChessboardGrabPlacer p = g.grabPlacer;
+            p.width = 2;
+            Frame();
+            BBlockObject block = g.chessBoardBase.chessBoardBlocksParent.GetChild(0).GetComponent<BBlockObject>();
+            Assert.Equal(0.35f, PBCameraEffectController.Instance.vin.Amount);   // the level's style
+
+            Hold(-1, -1);   // a corner
+            Assert.False(p.grabBoxesMeshEnable);
+            Hold(-1, 5);   // pulled back to lanes 4 and 5
+            Assert.True(p.grabBoxesMeshEnable && p.arrowShooters[1].gameObject.activeSelf);
+            Near(Scenes.Cell(-1, 4.5f), p.transform.position);
+            Hold(2, 2);   // on the board
+            Assert.False(p.grabBoxesMeshEnable);
+            Hold(-1, 5);
+            Release();   // the bar fills lane 5
+            RunSeconds(1);
+            Assert.Equal((1f, 1f, 0, false), (block.Position.x, block.Position.y, g.currentGrabbingBoxIndex, p.grabBoxesMeshEnable));
+            Hold(-1, 1);
+            Release();
+            RunSeconds(1);
+            Assert.Equal((5f, 1f, 1, true, 4), (block.Position.x, block.Position.y, g.currentGrabbingBoxIndex,
+                BLogicController.Instance.isGameFinished, PlayerPrefs.GetInt(BLogicController.LatestLevelKey + 0)));
+            Near(Scenes.Cell(5, 1), block.transform.position);
+            Assert.False(p.grabBoxes[0].gameObject.activeSelf);   // sunk back
+            RunSeconds(3);
+            Assert.True(g.successMenu.successCircle.gameObject.activeSelf);
+
+            Scenes.nextButton.Click();
+            Assert.Equal(("chessboard", 4), (loadedLevelName, BLogicController.Instance.CurrentLevel()));
+            Frame();
+            Assert.False(BLogicController.Instance.isGameFinished);
+            Scenes.nextButton.Click();   // after the last level
+            Assert.Equal(("Splash", true), (loadedLevelName, BLogicController.Instance.goBackToMenu));
         }
 
         [Fact]

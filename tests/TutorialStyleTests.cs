@@ -46,11 +46,10 @@ namespace Tests
             canvas = New<Canvas>("Canvas").transform;
         }
 
-        // Level 1's tutorial, started.
+        // Level 1's tutorial, started by the game; a grab placer and an open target added after the start.
         BBlockTutorial Tutorial()
         {
             Level(0);
-            game.isInTut = true;
             h = new[] { "fourLines", "firstStep", "secondStep", "secondStep2" }.Select(n =>
             {
                 Transform t = Add<SpriteRendererGroup>(n, hints.transform).transform;
@@ -68,10 +67,17 @@ namespace Tests
             (tut.tutHintImage, tut.sequenceHintTransform, tut.sequenceBg) = (Group("hintImage"), Group("seqHint"), Group("seqBg"));
             (tut.sequenceTransform, tut.rotateHintTransform, tut.grabberTransform) = (Group("sequence"), Group("rotateHint"), pan.grabber.transform);
             (tut.stepTut1, tut.stepTut2) = (Group("stepTut1").GetComponent<CanvasGroup>(), Group("stepTut2").GetComponent<CanvasGroup>());
-            tut.StartTut();
+            game.tutorial = tut;
             RunSeconds(3);
+            game.grabPlacer = Add<BChessboardGrabPlacer>("GrabPlacer");
+            Add<BHintPositionObject>("Target").Position = new Vector2(2, 2);
+            for (int i = 1; i < 4; i++) h[i].position = game.chessBoardBase.GetWorld2DPositionForCellPosition(-1, i - 1, false);
             return tut;
         }
+
+        // A push from ring cell (-1, y), as a release there starts it; first step hinted on y = 0,
+        // second on 1, second after a wrong first on 2.
+        void Push(int y) => Run(() => game.StartCoroutine(game.PushGrabBox(BBoard.BoardDirection.ToRight, y, new BBoardCell(-1, y))));
 
         static void Run(System.Action call) { call(); RunSeconds(4); }
         static void Tap(BBlockTutorial t, int n = 1) { for (int i = 0; i < n; i++) Run(t.textNextButton.GetComponent<Button>().Click); }
@@ -89,13 +95,13 @@ namespace Tests
             Assert.Equal((Tr("TUT_STEP1"), 34, 1f), (t.tutText.text, t.tutText.fontSize, t.stepTut1.alpha));
             Tap(t);   // 5
             Assert.Equal((Tr("TUT_PUSH_HERE_FIRST"), true, true, false), (t.tutText.text, game.canPlaceBoard, On(h[1]), On(t.stepTut1)));
-            Run(t.StepDone);   // 6
+            Push(0);   // 6
             Assert.Equal((Tr("TUT_PUSH_SUCCESS"), false, false, 0f), (t.tutText.text, game.canPlaceBoard, On(h[1]), Alpha(h[1])));
             Tap(t, 2);   // 7, 8
             Assert.Equal((Tr("TUT_ROTATE"), true, true, true, 1f), (t.tutText.text, pan.canPan, On(ui.grabRotater), On(pan.grbHelper), t.rotateHintTransform.GetComponent<CanvasGroup>().alpha));
             Run(() => NotificationCenter.DefaultCenter.PostNotification(pan, "CamAngleChanged"));   // 9
             Assert.Equal((9, Tr("TUT_PUSH_AGAIN"), true, true, false), (t.tutState, t.tutText.text, game.canPlaceBoard, On(h[2]), On(t.rotateHintTransform)));
-            Run(t.StepDone);   // 10
+            Push(1);   // 10
             Assert.Equal((false, 0f, 0f, 0f), (On(h[2]), Alpha(h[2]), t.tutText.color.a, t.tutBottomTextParent.GetComponent<Image>().color.a));
         }
 
@@ -104,12 +110,12 @@ namespace Tests
         {
             BBlockTutorial t = Tutorial();
             Tap(t, 5);
-            Run(t.WrongStep);   // 99
+            Push(1);   // 99
             Assert.Equal((6, true, Tr("TUT_WRONG_STEP"), false, 0f), (t.tutState, t.isInWrongStep, t.tutText.text, game.canPlaceBoard, Alpha(h[1])));
             Tap(t, 2);   // 7, 8
             Run(() => pan.isPanning = true);   // as BCameraPan on a drag
             Assert.Equal((9, true, false), (t.tutState, On(h[3]), On(h[2])));
-            Run(t.StepDone);   // 10
+            Push(2);   // 10
             Assert.Equal((false, 0f), (On(h[3]), Alpha(h[3])));
             t.tutState = 130;
             Run(t.StepDone);   // 131

@@ -413,6 +413,7 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public float distance { get; set; }
+        public Vector3 point { get; set; }
     }
 
     // Unity's static random: Range(int, int) excludes max, Range(float, float) and value include both ends

@@ -63,10 +63,9 @@ namespace UnityEngine
             bool found = false;
             foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
             {
-                if (!box.enabled || !box.Intersect(ray, out float t) || t > maxDistance) continue;
-                if (found && t >= hitInfo.distance) continue;
+                if (!box.Raycast(ray, out RaycastHit hit, maxDistance) || (found && hit.distance >= hitInfo.distance)) continue;
                 found = true;
-                hitInfo = new RaycastHit { collider = box, distance = t };
+                hitInfo = hit;
             }
             return found;
         }
@@ -82,6 +81,15 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
         public Bounds bounds => Bounds.OfLocalBox(transform, center, size);
+
+        // this collider alone, as Physics.Raycast tests it
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            if (!enabled || !Intersect(ray, out float t) || t > maxDistance) return false;
+            hitInfo = new RaycastHit { collider = this, distance = t, point = ray.origin + ray.direction * t };
+            return true;
+        }
 
         // slab test in the box's local space; t is the world distance along the (unit) ray direction
         internal bool Intersect(Ray ray, out float t)
