@@ -133,16 +133,26 @@ public class BBoard {
         BBoardItem single = new BBoardItem(new BBoardCell[] { new BBoardCell(0, 0) });
 
         int blocked = 0;
-        BBoardCell[] cells = new BBoardCell[width];
         for (int i = 0; i < width; i++) {
             int lane = startIndex + i;
             if (lane < 0 || lane >= laneCount || ItemsPushed(ShapeOutside(single, dir, lane), dx, dy, pos) == null) {
                 blocked++;
             }
+        }
+        Push(StraightShape(width, dir), dir, startIndex, testOnly);
+        return blocked;
+    }
+
+    /// <summary>
+    /// The straight shape width lanes wide that PushItemLengthFromOutside pushes in dir.
+    /// </summary>
+    public static BBoardItem StraightShape(int width, BoardDirection dir) {
+        bool alongRows = dir == BoardDirection.ToRight || dir == BoardDirection.ToLeft;
+        BBoardCell[] cells = new BBoardCell[width];
+        for (int i = 0; i < width; i++) {
             cells[i] = alongRows ? new BBoardCell(0, i) : new BBoardCell(i, 0);
         }
-        Push(new BBoardItem(cells), dir, startIndex, testOnly);
-        return blocked;
+        return new BBoardItem(cells);
     }
 
     /// <summary>
@@ -245,7 +255,7 @@ public class BBoard {
         return cells;
     }
 
-    static void StepOf(BoardDirection dir, out int dx, out int dy) {
+    public static void StepOf(BoardDirection dir, out int dx, out int dy) {
         dx = dir == BoardDirection.ToRight ? 1 : dir == BoardDirection.ToLeft ? -1 : 0;
         dy = dir == BoardDirection.ToTop ? 1 : dir == BoardDirection.ToBottom ? -1 : 0;
     }

@@ -179,15 +179,10 @@ public class BChessGameController : MonoBehaviour
             canPlaceBoard = false;
             grabPlacer.SetToPushing();
             bool alongRows = dir == BBoard.BoardDirection.ToRight || dir == BBoard.BoardDirection.ToLeft;
-            BBoardCell[] cells = new BBoardCell[grabPlacer.width];
-            for (int i = 0; i < cells.Length; i++)
-            {
-                cells[i] = alongRows ? new BBoardCell(0, i) : new BBoardCell(i, 0);
-            }
-            int step = board.GetMoveStepWhenPushItemShape(new BBoardItem(cells), dir, lane);
-            int dx = dir == BBoard.BoardDirection.ToRight ? step : dir == BBoard.BoardDirection.ToLeft ? -step : 0;
-            int dy = dir == BBoard.BoardDirection.ToTop ? step : dir == BBoard.BoardDirection.ToBottom ? -step : 0;
-            yield return grabPlacer.transform.DOMove(StripPosition(dir, ringCell.x + dx, ringCell.y + dy), 0.3f).WaitForCompletion();
+            int step = board.GetMoveStepWhenPushItemShape(BBoard.StraightShape(grabPlacer.width, dir), dir, lane);
+            int dx, dy;
+            BBoard.StepOf(dir, out dx, out dy);
+            yield return grabPlacer.transform.DOMove(StripPosition(dir, ringCell.x + dx * step, ringCell.y + dy * step), 0.3f).WaitForCompletion();
 
             board.PushItemLengthFromOutside(grabPlacer.width, dir, lane, false);
             currentGrabbingBoxIndex++;
