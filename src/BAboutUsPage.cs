@@ -19,7 +19,8 @@ public class BAboutUsPage : MonoBehaviour
     {
         // Checks the OS language, not the Lean Localization language, so an in-game language
         // switch does not move these buttons.
-        if (Application.systemLanguage == SystemLanguage.Chinese)
+        if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified
+            || Application.systemLanguage == SystemLanguage.ChineseTraditional)
         {
             weiboButton.gameObject.SetActive(true);
             weiboButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(139, -195);

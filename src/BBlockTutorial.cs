@@ -46,12 +46,13 @@ public class BBlockTutorial : MonoBehaviour
 
     public void CamAngleChanged ()
     {
-        // The camera-angle notification only matters during the rotate stage. It moves straight to
-        // 9 without the Next button, so turning the camera completes the stage.
+        // The camera-angle notification only matters during the rotate stage. Turning the camera
+        // completes the stage as a Next tap would, and hides the button; a fade-in still running is
+        // killed first, so it cannot enable the button in stage 9.
         if (tutState == 8)
         {
-            tutState++;
-            StartCoroutine (NextTut ());
+            textNextButtonShape.DOKill ();
+            NextDialogButtonTapped ();
         }
     }
 
@@ -308,7 +309,7 @@ public class BBlockTutorial : MonoBehaviour
             hintArea.firstStepTransform.transform.GetComponentInChildren<CanvasGroup>().DOFade (0, 0.3f);
 
 
-            tutText.DOFade (1, 0.3f);
+            tutText.DOFade (0, 0.3f);
 
             yield return new WaitForSeconds (.6f);
             tutText.text = BLogicController.GetTranslation("TUT_PUSH_SUCCESS");
@@ -349,7 +350,9 @@ public class BBlockTutorial : MonoBehaviour
             // which looks like a repeating slide.
             rotateText.transform.DOLocalMove ( rotateText.transform.localPosition - new Vector3(4,0,0), 2).SetLoops (-1, LoopType.Restart);
 
-            ShowNextButton ();
+            // A camera turn may already have moved on to stage 9, which has no Next button.
+            if (tutState == 8)
+                ShowNextButton ();
         }
         else if (tutState == 9)
         {
@@ -441,7 +444,7 @@ public class BBlockTutorial : MonoBehaviour
                 });
             hintArea.firstStepTransform.transform.GetComponentInChildren<CanvasGroup>().DOFade (0, 0.3f);
             
-            tutText.DOFade (1, 0.3f);
+            tutText.DOFade (0, 0.3f);
 
             yield return new WaitForSeconds (.6f);
             tutText.text = BLogicController.GetTranslation("TUT_WRONG_STEP");

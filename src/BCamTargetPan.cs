@@ -80,12 +80,12 @@ public class BCamTargetPan : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             orbitingOn = false;
+            // Also after a tap without a turn, which starts no snap.
+            grabberChildSprite.DOFade(0, 0.5f);
+            grabberChildSprite.transform.DOScale(1, 0.5f);
 
             if (targetTransform.rotation.eulerAngles.y % 90 != 0)
             {
-                grabberChildSprite.DOFade(0, 0.5f);
-                grabberChildSprite.transform.DOScale(1, 0.5f);
-
                 // Adding 45 and integer-dividing by 90 rounds to the nearest quarter turn: 130
                 // becomes 175 / 90 = 1, so 90; 140 becomes 185 / 90 = 2, so 180.
                 targetRotation = (int)(targetTransform.rotation.eulerAngles.y + 45) / 90 * 90;
@@ -113,9 +113,9 @@ public class BCamTargetPan : MonoBehaviour
 
                 if(BChessGameController.Instance.isInTut)
                 { 
-                // Facing 0 counts as no change, so the tutorial is told only when the snap lands
-                // on another quarter turn.
-                if(targetRotation != 0)
+                // Facing 0 (or 360, the same way) counts as no change, so the tutorial is told only
+                // when the snap lands on another quarter turn.
+                if(targetRotation % 360 != 0)
                 NotificationCenter.DefaultCenter.PostNotification(this, "CamAngleChanged");
                 }
             }

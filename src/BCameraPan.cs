@@ -176,6 +176,14 @@ public class BCameraPan : MonoBehaviour
 
 
             }
+            else if (isPanning)
+            {
+                // A tap on the grabber without a turn has no snap to end it, so the grabber and the
+                // hint dots are put back here.
+                grabberChildSprite.DOFade(0, 0.5f);
+                grabberChildSprite.transform.DOScale(childScale, 0.5f);
+                BChessGameController.Instance.LightupHintDots(false);
+            }
             isPanning = false;
         }
 
@@ -194,7 +202,8 @@ public class BCameraPan : MonoBehaviour
 
                 if (BChessGameController.Instance.isInTut)
                 {
-                    if (targetRotation != 0)
+                    // 360 faces the same way as 0, so it is no change either.
+                    if (targetRotation % 360 != 0)
                         NotificationCenter.DefaultCenter.PostNotification(this, "CamAngleChanged");
                 }
 

@@ -280,7 +280,8 @@ public class BIsoGameController : MonoBehaviour {
         currentGrabbingBox = null;
         yield return tempGrabbingBox.DOMove(pos, 0.3f).WaitForCompletion();
 
-        tempGrabbingBox.GetComponent<tk2dSlicedSprite>().DOFade(0, 0.2f);
+        // The used placer block fades out and goes; CreateNewPlacerBlock makes the next one.
+        tempGrabbingBox.GetComponent<tk2dSlicedSprite>().DOFade(0, 0.2f).OnComplete(() => Destroy(tempGrabbingBox.gameObject));
         // Board logic runs after the slide finishes, so any ItemPositionMoveTo moves follow the
         // slide.
         board.PushItemShape(item, dir, index, false);

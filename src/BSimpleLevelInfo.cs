@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 
@@ -45,7 +46,7 @@ public class BSimpleLevelInfo {
         {
             string nowStr = "c" + nowCharIndex;
             string nowObjStr = "o" + nowCharIndex;
-            int rootIndex = levelMap.IndexOf(nowStr);
+            int rootIndex = IndexOfMarker(levelMap, nowStr, 0);
             if (rootIndex >= 0)//check has item
             {
                 hasLetter = true;
@@ -62,7 +63,7 @@ public class BSimpleLevelInfo {
 
                 while (true)
                 {
-                    compareIndex = levelMap.IndexOf(nowObjStr, compareIndex);
+                    compareIndex = IndexOfMarker(levelMap, nowObjStr, compareIndex);
                     if (compareIndex == -1)
                         break;
                     int x = (compareIndex % eachLineCharNum) / itemWidth;
@@ -94,6 +95,16 @@ public class BSimpleLevelInfo {
         chessboardItems = allItems;
 
         Debug.Log("lv1 " + levelMap);
+    }
+
+    /// <summary>
+    /// Where a marker stands in the map from the given index, or -1. A marker followed by another
+    /// digit belongs to a higher item ("c1" in "c12"), so it is skipped.
+    /// </summary>
+    static int IndexOfMarker(string map, string marker, int from)
+    {
+        Match match = new Regex(marker + "(?!\\d)").Match(map, from);
+        return match.Success ? match.Index : -1;
     }
 
     /// <summary>

@@ -15,9 +15,9 @@ public class BTiltAround : MonoBehaviour {
 	void Update()
 	{
 		float delta = Time.deltaTime*speed;
-		// Adds the sideways tilt, times speed and frame time, to the y component of the stored
-		// rotation each frame, starting from the initial rotation.
-		localRotation.y += (Input.acceleration.x)*delta;
+		// Turns the stored rotation about y by the sideways tilt, times speed and frame time, in
+		// degrees each frame, starting from the initial rotation.
+		localRotation *= Quaternion.Euler(0, Input.acceleration.x*delta, 0);
 
 		transform.rotation = localRotation;
 	}

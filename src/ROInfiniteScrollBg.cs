@@ -123,26 +123,26 @@ public class ROInfiniteScrollBg : MonoBehaviour
 
 
         // The first copy sits at the local origin; each next one is placed one full collider size
-        // (twice the extent) past the last child.
+        // past the last child, in this object's local space like the copies' positions.
         if (transform.childCount > 0)
         {
             if (direction == Direction.ToUp)
             {
-                initPosition.y = transform.GetChild(transform.childCount - 1).localPosition.y + boxCollider2D.bounds.extents.y * 2;
+                initPosition.y = transform.GetChild(transform.childCount - 1).localPosition.y + boxCollider2D.size.y;
             }
             else if (direction == Direction.ToDown)
             {
-                initPosition.y = transform.GetChild(transform.childCount - 1).localPosition.y - boxCollider2D.bounds.extents.y * 2;
+                initPosition.y = transform.GetChild(transform.childCount - 1).localPosition.y - boxCollider2D.size.y;
             }
             else if (direction == Direction.ToRight)
             {
                 // Scrolling right places new copies to the left of the last one, and scrolling
                 // left places them to the right, so they enter from behind.
-                initPosition.x = transform.GetChild(transform.childCount - 1).localPosition.x - boxCollider2D.bounds.extents.x * 2;
+                initPosition.x = transform.GetChild(transform.childCount - 1).localPosition.x - boxCollider2D.size.x;
             }
             else if (direction == Direction.ToLeft)
             {
-                initPosition.x = transform.GetChild(transform.childCount - 1).localPosition.x + boxCollider2D.bounds.extents.x * 2;
+                initPosition.x = transform.GetChild(transform.childCount - 1).localPosition.x + boxCollider2D.size.x;
             }
         }
 

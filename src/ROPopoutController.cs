@@ -235,6 +235,7 @@ public class ROPopoutController : MonoBehaviour
 
 
     public bool _isDoingAction = false;
+    bool _isDismissed = false;
 
     /// <summary>
     /// The pop-up shows now if nothing else is on screen. Otherwise its canvas is hidden and it is
@@ -313,7 +314,7 @@ public class ROPopoutController : MonoBehaviour
 			// and moves back up to it.
 			Vector3 tsrcPos = alertWindow.transform.localPosition - new Vector3( 0, Screen.height * 2, 0);
 			alertWindow.transform.localPosition = tsrcPos;
-			alertWindow.transform.DOLocalMove( tpos, 0.6f).SetEase(Ease.OutBack);
+			alertWindow.transform.DOLocalMove( tpos, 0.6f).SetEase(Ease.OutBack).SetUpdate(UpdateType.Normal, true);
         }
         else
         {
@@ -381,7 +382,7 @@ public class ROPopoutController : MonoBehaviour
         else if (_animType == PopoutWindowAnimType.ShowFromBottomHideToBottom)
         {
 			Vector3 toPos = alertWindow.transform.localPosition - new Vector3( 0, Screen.height * 2, 0);
-			alertWindow.transform.DOLocalMove( toPos, 0.6f).SetEase(Ease.InBack);
+			alertWindow.transform.DOLocalMove( toPos, 0.6f).SetEase(Ease.InBack).SetUpdate(UpdateType.Normal, true);
 
             yield return CoroutineUtil.WaitForRealSeconds( 0.6f);
         }
@@ -394,8 +395,9 @@ public class ROPopoutController : MonoBehaviour
         }
 
         // The flag is cleared only after the out-animation, so the next queued pop-up never
-        // overlaps this one.
+        // overlaps this one. OnDestroy then leaves it to the pop-up that may show next.
         isShowingPopout = false;
+        _isDismissed = true;
 
         // A deactivated pop-up keeps its object. Otherwise it is destroyed and OnDestroy runs.
         if (deactiveWhenDismiss)
@@ -456,11 +458,12 @@ public class ROPopoutController : MonoBehaviour
 
     /// <summary>
     /// A destroyed pop-up that is still queued leaves the flag alone, because another pop-up is on
-    /// screen. Its null entry is removed later by WaitTillShow.
+    /// screen. Its null entry is removed later by WaitTillShow. So does one already dismissed,
+    /// since Dismiss cleared the flag itself.
     /// </summary>
     void OnDestroy()
     {
-        if (!pendingPopouts.Contains(this))
+        if (!pendingPopouts.Contains(this) && !_isDismissed)
         {
 			isShowingPopout = false;
         }

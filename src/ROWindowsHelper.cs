@@ -62,10 +62,10 @@ public class ROWindowsHelper : MonoBehaviour
         {
             menu.transform.localScale = Vector3.one;
         }
-        // The scale set above is overwritten here, so the pop always grows from zero to one
-        // regardless of ROLayoutAdjuster.
+        // The pop grows from zero to the scale set above, so ROLayoutAdjuster's screen ratio stays.
+        tempScale = menu.transform.localScale;
         menu.transform.localScale = new Vector3(0, 0, 0);
-        menu.transform.DOScale(1, 0.3f).SetEase(Ease.OutBack).SetUpdate(isIndependentUpdate);
+        menu.transform.DOScale(tempScale, 0.3f).SetEase(Ease.OutBack).SetUpdate(isIndependentUpdate);
 
         // 改成用CanvasGroup，不然会被PruneInvisibleMeshesByCameraFrustum拔掉
         menu.gameObject.SetActive(true);
@@ -252,8 +252,8 @@ public class ROWindowsHelper : MonoBehaviour
         trs.localScale = new Vector3(1, 1, 1);
 
         SpriteRenderer sr = trs.GetComponentInChildren<SpriteRenderer>();
-        // The child SpriteRenderer must exist or this throws.
-        sr.sortingOrder = 51;
+        // The child SpriteRenderer must exist or this throws. It sorts one above the window at 150.
+        sr.sortingOrder = 151;
         
         // Sorting 150 puts the loading window and its dim layer at 149 over confirm windows at 50
         // or 90.

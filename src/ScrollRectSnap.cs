@@ -55,9 +55,9 @@ public class ScrollRectSnap : MonoBehaviour {
 			}
 		}
 
-	    // Position as 0 to 1 across the first and last snap points; with one child the divisor is
-	    // zero and the result is not a number.
-	    float percentage = (scroll.content.transform.localPosition.x - points[0])/(points[points.Length-1] - points[0]);
+	    // Position as 0 to 1 across the first and last snap points; with fewer than two children
+	    // there is no span, and it stays 0.
+	    float percentage = points.Length < 2 ? 0 : (scroll.content.transform.localPosition.x - points[0])/(points[points.Length-1] - points[0]);
 	    
 	    SendMessageUpwards("ScrollContentToPercentage", percentage, SendMessageOptions.DontRequireReceiver);
 	    

@@ -199,6 +199,10 @@ namespace Tests
             Assert.Equal((0, 2), (tall.location.x, tall.location.y));
             Assert.Equal((0, -1), (tall.cells[1].x, tall.cells[1].y));
             Assert.Equal((2, 1), (info.chessboardItems[1].location.x, info.chessboardItems[1].location.y));
+            EngineHost.RegisterResource("lv", new TextAsset("[{\"map\": \"c10o10c2.c3.\\nc1.o1.c4.c5.\\nc6.c7.c8.c9.\\n............\"}]"));
+            info.GetOneLevel();   // ten items: "c1" is not read in "c10"
+            BBoardItem first = info.chessboardItems[0], tenth = info.chessboardItems[9];
+            Assert.Equal((10, 0, 2, 2, 3), (info.chessboardItems.Count, first.location.x, first.location.y, first.cells.Length, tenth.location.y));
 
             Assert.InRange(info.GetNewItem(5).cells.Length, 1, 2);
 

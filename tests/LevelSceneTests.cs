@@ -245,8 +245,12 @@ namespace Tests
         [Fact]
         public void SnapGoesToTheNearestQuarterTurn()
         {
-            Level();
+            CamAngleSpy tut = Tutorial(Level());
+            BHintPositionObject hint = Hint(V(1, 0, 1));
             Frame();
+            Drag(0);   // a tap: no turn, yet the grabber and hint dots go back
+            Assert.Equal((false, 0f), (hint.hintStar.gameObject.activeSelf, pan.grabberChildSprite.color.a));
+            Near(V(2, 2, 2), pan.grabberChildSprite.transform.localScale);
             Drag(0.13f);   // 39 degrees: back to 0, no rotate sound
             Facing(0);
             Assert.Equal(0, Played("rotate"));
@@ -254,6 +258,7 @@ namespace Tests
             Facing(270);
             Drag(0.16f);   // 318 degrees: 360
             Facing(0);
+            Assert.Equal(1, tut.count);   // 270 only: 360 faces 0
         }
 
         [Fact]
@@ -354,6 +359,10 @@ namespace Tests
             Facing(90, tp.targetTransform);
             Near(Vector3.one, tp.grabberChildSprite.transform.localScale);
             Assert.Equal((0f, 1), (tp.grabberChildSprite.color.a, tut.count));
+            Drag(-0.44f);   // 318 degrees: 360
+            RunSeconds(1);
+            Facing(0, tp.targetTransform);
+            Assert.Equal(1, tut.count);
         }
     }
 }

@@ -110,7 +110,7 @@ namespace Tests
             Assert.True(!Shown(home.homeTransform) && Shown(about) && Shown(home.homeBlackCover));
             Run(0.85f);
             Assert.False(Shown(home.homeBlackCover));
-            Application.systemLanguage = SystemLanguage.Chinese;
+            Application.systemLanguage = SystemLanguage.ChineseSimplified;
             var chinese = AboutPage(null);
             EngineHost.Frame();
             Assert.True(chinese.weiboButton.gameObject.activeSelf);
@@ -253,6 +253,10 @@ namespace Tests
             }
             Assert.Equal(1f, content.GetChild(3).localScale.x);
             Assert.True(content.GetChild(2).localScale.x < 0.8f);
+            var empty = New<ScrollRect>("Empty");   // no cards: no span to send
+            empty.content = New<RectTransform>("Content", empty.transform);
+            empty.gameObject.AddComponent<ScrollRectSnap>();
+            EngineHost.Frames(2);
         }
 
         [Fact]

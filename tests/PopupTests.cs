@@ -149,6 +149,7 @@ namespace Tests
         public void PopoutQueueShowsEachCreateCallInOrder()
         {
             EmptyQueue();
+            Time.timeScale = 0;   // paused: the pop-ups still play
             string[] paths = new[] { "", "RORes/", "Rate", "Back", "Quit", "Purchase", "UpgradeSuccess", "WatchVideo" }
                 .Select(x => x == "RORes/" ? x + "Windows/PopoutConfirm" : "Windows/PopoutConfirm" + x).ToArray();
             foreach (string p in paths) PopoutPrefab(p);
@@ -208,8 +209,9 @@ namespace Tests
             p.confirmButton.Click();
             Assert.Equal(new[] { ActionType.OnConfirm }, answers);
             Assert.True(Pop.isShowingPopout);   // still fading out
+            Pop next = Pop.CreateQuitPopoutAlert("Next", "n", AlertType.ConfrimOrCancel, null);   // queued behind it
             EngineHost.RunSeconds(0.45f);
-            Assert.False(p || Pop.isShowingPopout);
+            Assert.True(!p && next.rootCanvas.gameObject.activeSelf && Pop.isShowingPopout);
         }
 
         // Helper on the UI canvas with its prefabs wired in the inspector.
@@ -236,6 +238,7 @@ namespace Tests
         public void ConfirmWindowPopsOverDimLayerAndAnswersOnce()
         {
             ROWindowsHelper h = Helper();
+            h.confirmWindowPrefab.gameObject.AddComponent<ROLayoutAdjuster>();   // 0.5625 wide against the 0.56 design
             Time.timeScale = 0;   // paused game: the pop plays on unscaled time
             var answers = new List<bool>();
             h.PopConfirmWindow("Restart?", "Progress is lost", true, answers.Add);
@@ -247,7 +250,7 @@ namespace Tests
             Assert.Equal(49, dim.GetComponent<Canvas>().sortingOrder);
             Assert.Equal(new Vector2(621, 1140), ((RectTransform)dim).anchoredPosition);
             EngineHost.RunSeconds(0.35f);
-            Assert.Equal(Vector3.one, w.transform.localScale);
+            Assert.Equal(Vector3.one * (0.56f / 0.5625f), w.transform.localScale);
             Assert.Equal(1f, w.GetComponent<CanvasGroup>().alpha);
             Assert.Equal(0.7f, dim.GetComponent<Image>().color.a, 3);
 
@@ -278,7 +281,7 @@ namespace Tests
             Assert.Equal(new[] { 50, 90, 150 }, new[] { w[0].transform, w[1].transform, t }.Select(x => x.GetComponent<Canvas>().sortingOrder));
             Assert.Equal(new[] { 49, 89, 149 }, DimLayers(h).Select(d => d.GetComponent<Canvas>().sortingOrder));
             Assert.Equal("Saving", t.GetComponentInChildren<Text>().text);
-            Assert.Equal(51, t.GetComponentInChildren<SpriteRenderer>().sortingOrder);
+            Assert.Equal(151, t.GetComponentInChildren<SpriteRenderer>().sortingOrder);
             Assert.Equal(Vector3.zero, t.localPosition);
             Assert.Equal("Please wait", h.PopLoadingWindow("").GetComponentInChildren<Text>().text);
         }

@@ -100,7 +100,8 @@ namespace Tests
             Tap(t, 2);   // 7, 8
             Assert.Equal((Tr("TUT_ROTATE"), true, true, true, 1f), (t.tutText.text, pan.canPan, On(ui.grabRotater), On(pan.grbHelper), t.rotateHintTransform.GetComponent<CanvasGroup>().alpha));
             Run(() => NotificationCenter.DefaultCenter.PostNotification(pan, "CamAngleChanged"));   // 9
-            Assert.Equal((9, Tr("TUT_PUSH_AGAIN"), true, true, false), (t.tutState, t.tutText.text, game.canPlaceBoard, On(h[2]), On(t.rotateHintTransform)));
+            Assert.Equal((9, Tr("TUT_PUSH_AGAIN"), true, true, false, false), (t.tutState, t.tutText.text, game.canPlaceBoard, On(h[2]), On(t.rotateHintTransform),
+                t.textNextButton.GetComponent<Button>().interactable));
             Push(1);   // 10
             Assert.Equal((false, 0f, 0f, 0f), (On(h[2]), Alpha(h[2]), t.tutText.color.a, t.tutBottomTextParent.GetComponent<Image>().color.a));
         }

@@ -58,6 +58,7 @@ namespace Tests
             bg.GetComponent<BoxCollider2D>().size = new Vector2(4, 2);
             bg.scrollObjectPrefab = SpritePrefab();
             bg.direction = ROInfiniteScrollBg.Direction.ToLeft;
+            bg.transform.localScale = new Vector3(2, 2, 1);   // the collider spans 8 by 4
             var art = New("Art", bg.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             art.sprite = NewSprite();
             art.sortingOrder = 7;
@@ -70,7 +71,7 @@ namespace Tests
             Assert.Equal(7, copy.sortingOrder);
             Near(new Vector3(2, 2, 1), copy.transform.localScale);
 
-            // scrolled 5 left: the first copy is past the collider's left edge (-2) by more than half a width
+            // scrolled 5 left (10 in the world): the first copy is past the collider's left edge (-4) by more than half a width
             foreach (Transform c in bg.transform) c.localPosition -= new Vector3(5, 0, 0);
             EngineHost.Frames(2);
             Assert.Equal(new[] { -1f, 3f, 7f }, Xs(bg.transform));
@@ -131,6 +132,8 @@ namespace Tests
             EngineHost.Frame();
             Near(Vector3.one, tall.localScale);
             Near(300, tall.anchoredPosition.y);
+            tall.localScale = new Vector3(2, 2, 1);
+            Near(tall.localScale, ROHelper.GetScaleByScreenRatio(tall));   // its own scale
         }
 
         [Fact]
@@ -160,19 +163,19 @@ namespace Tests
             var tv = cam.GetComponent<Colorful.AnalogTV>();
             EngineHost.acceleration = new Vector3(0.5f, 0, 0);
 
-            EngineHost.Frame(0.1f);   // y of the stored rotation grows 0.5 * 2 * 0.1 a frame
-            Near((float)(2 * Math.Atan(0.1) * 180 / Math.PI), tilt.transform.eulerAngles.y);
+            EngineHost.Frame(0.1f);   // turns 0.5 * 2 * 0.1 degrees a frame
+            Near(0.1f, tilt.transform.eulerAngles.y);
             Near(0.5f, cam.transform.position.x);
             Near(0.5f / 3 * 2, tv.CubicDistortion);
 
             EngineHost.Frames(9, 0.1f);
-            Near(90, tilt.transform.eulerAngles.y);   // (0, 1, 0, 1) normalised
-            Near(0.7071f, tilt.transform.rotation.w);
+            Near(1, tilt.transform.eulerAngles.y);
             Near(-2, cam.transform.position.x);       // held at start - 3
             Near(2, tv.CubicDistortion);
 
             EngineHost.acceleration = new Vector3(-1, 0, 0);
             EngineHost.Frames(2, 0.1f);
+            Near(0.6f, tilt.transform.eulerAngles.y);   // back 0.2 a frame
             Near(0, cam.transform.position.x);
             Near(2f / 3, tv.CubicDistortion);
         }

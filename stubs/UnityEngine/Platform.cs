@@ -9,7 +9,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage { Chinese, English }
+    public enum SystemLanguage { Chinese, English, ChineseSimplified, ChineseTraditional }
 
     public static class Application
     {
@@ -48,6 +48,7 @@ namespace UnityEngine
     {
         byte[] data;
         internal TextAsset(byte[] bytes) { data = bytes; }
+        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
         public byte[] bytes { get { return data; } }
         public string text { get { using (var r = new StreamReader(new MemoryStream(data), System.Text.Encoding.UTF8, true)) return r.ReadToEnd(); } }
     }
