@@ -284,7 +284,7 @@ public class BBlockTutorial : MonoBehaviour
             hintArea.firstStepTransform.gameObject.SetActive (true);
             // The alpha set here is on the child's SpriteRendererGroup, while the looping tween
             // below reads and writes the one on firstStepTransform itself.
-            hintArea.firstStepTransform.GetComponentInChildren<SpriteRendererGroup>().alpha = 00;
+            hintArea.firstStepTransform.GetComponentInChildren<SpriteRendererGroup>().alpha = 0;
             hintArea.firstStepTransform.transform.GetComponentInChildren<CanvasGroup>().alpha = 0;
             hintArea.firstStepTransform.transform.GetComponentInChildren<CanvasGroup>().DOFade (1, 0.3f);
 
@@ -336,7 +336,7 @@ public class BBlockTutorial : MonoBehaviour
             tutText.DOFade (1, 0.3f);
             yield return new WaitForSeconds (.5f);
 
-            ((BUIController.Instance.grabRotater.gameObject)).SetActive (true);
+            BUIController.Instance.grabRotater.gameObject.SetActive (true);
            
             CanvasGroup seqGroup = rotateHintTransform.GetComponent<CanvasGroup>();
             seqGroup.gameObject.SetActive (true);
@@ -380,7 +380,7 @@ public class BBlockTutorial : MonoBehaviour
             if (isInWrongStep) 
             {
                 hintArea.secondStep2Transform.gameObject.SetActive (true);
-                hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha = 00;
+                hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha = 0;
                
                 DOTween.To (() => hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha,
                         x => hintArea.secondStep2Transform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo)
@@ -390,7 +390,7 @@ public class BBlockTutorial : MonoBehaviour
             else
             {
                 hintArea.secondStepTransform.gameObject.SetActive (true);
-                hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha = 00;
+                hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha = 0;
               
                 DOTween.To (() => hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha,
                         x => hintArea.secondStepTransform.GetComponent<SpriteRendererGroup>().alpha = x, 0.6f, 0.6f).SetLoops (-1, LoopType.Yoyo)

@@ -49,7 +49,7 @@ public class BIsoGameController : MonoBehaviour {
     }
 
     public void CreateNewPlacerBlock() {
-        currentGrabbingBox = (Transform)Instantiate(placerBlockPrefab, Vector3.zero, Quaternion.identity);
+        currentGrabbingBox = Instantiate(placerBlockPrefab, Vector3.zero, Quaternion.identity);
         currentGrabbingBox.parent = transform;
     }
 
@@ -75,7 +75,7 @@ public class BIsoGameController : MonoBehaviour {
                 if (i == 0 || k == 0 || i == board.boardWidth+1 || k == board.boardHeight+1) {
                     Debug.Log("i is " + i+" k is "+k);
                     Vector3 pos = new Vector3(boardBottomBounds.min.x + singleW * i + singleW/2, boardBottomBounds.min.y + singleH * k + singleH/2, 0);
-                    Transform arrow = (Transform)Instantiate(arrowPrefab, pos, Quaternion.identity);
+                    Transform arrow = Instantiate(arrowPrefab, pos, Quaternion.identity);
                     arrow.parent = boardBgBottom.transform;
                     arrowsBoxes.Add(arrow);
 
@@ -121,7 +121,7 @@ public class BIsoGameController : MonoBehaviour {
         board.items.Add(item);
         board.UpdateBoardCells();
 
-        Transform block = (Transform) Instantiate(inplaceBoxPrefab);
+        Transform block = Instantiate(inplaceBoxPrefab);
         // A 240 multiple per cell gives the sprite size.
         block.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(240*w, 240*h);
         block.parent = transform;

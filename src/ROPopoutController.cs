@@ -331,7 +331,7 @@ public class ROPopoutController : MonoBehaviour
         {
             // Reading time grows with length. For example, 40 characters stay 2.6 s and 100
             // characters stay 5.6 s. A null message throws here.
-            float stayTime = (float)_message.Length / 40.0f * 2 + 0.6f;
+            float stayTime = _message.Length / 40.0f * 2 + 0.6f;
             StartCoroutine(IEWaitAndDismiss(stayTime));
         }
     }
