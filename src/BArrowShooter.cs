@@ -24,13 +24,11 @@ public class BArrowShooter : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        var speed = new Vector3(speedPerSecond, speedPerSecond, speedPerSecond);
         List<Transform> removeList = new List<Transform>();
         for (var i = 0; i < arrows.Count; i++)
         {
             var arrow = arrows[i];
-            var pos = arrow.position;
-            pos = ROHelper.PointTowardsWithDistance(endPos.position, arrow.position, Time.deltaTime * speedPerSecond);
+            var pos = ROHelper.PointTowardsWithDistance(endPos.position, arrow.position, Time.deltaTime * speedPerSecond);
             arrow.position = pos;
 
 

@@ -84,7 +84,6 @@ public class BChessboardGrabPlacer : MonoBehaviour
     public void SummonBoxes() {
         if (!_summon && !isPushing) {
             for (int i = 0; i < grabBoxes.Count; i++) {
-                int poleIndex = i % 4;
                 Transform grabBox = grabBoxes[i];
                 Vector3 pos = grabBoxesParent.TransformPoint(grabBoxesOriginalPositions[i]);
                 // Starts each box 3.5 units below its rest position so Update lifts it into place;
@@ -103,7 +102,6 @@ public class BChessboardGrabPlacer : MonoBehaviour
     public void SetToPushing() {
         isPushing = true;
         for (int i = 0; i < grabBoxes.Count; i++) {
-            int poleIndex = i % 4;
             Transform grabBox = grabBoxes[i];
             grabBox.parent = grabBoxesParent;
         }
@@ -124,7 +122,6 @@ public class BChessboardGrabPlacer : MonoBehaviour
 
         if (_summon) {
             for (int i = 0; i < grabBoxes.Count; i++) {
-                int poleIndex = i % 4;
                 Transform grabBox = grabBoxes[i];
                 grabBox.gameObject.SetActive(true);
                 // Lerp factor 8 * deltaTime is frame-rate dependent easing, covering most of the
@@ -134,7 +131,6 @@ public class BChessboardGrabPlacer : MonoBehaviour
             }
         } else if(!isPushing) {
             for (int i = 0; i < grabBoxes.Count; i++) {
-                int poleIndex = i % 4;
                 Transform grabBox = grabBoxes[i];
                 Vector3 pos = grabBoxesParent.TransformPoint(grabBoxesOriginalPositions[i]);
                 pos.y -= 3.5f;

@@ -4,10 +4,6 @@ using UnityEngine;
 /// On start, builds a default board, adds test items, prints the board and runs a push test.
 /// </summary>
 public class BTest : MonoBehaviour {
-	public BTest(){
-	
-	}
-
 	// Use this for initialization
 	void Start () {
 		BBoard b= new BBoard();

@@ -6,10 +6,6 @@ using UnityEngine;
 /// Waits one second, then loads "Splash".
 /// </summary>
 public class EmptySceneForPreloading : MonoBehaviour {
-    public EmptySceneForPreloading()
-    {
-
-    }
 	// Use this for initialization
 	void Start () {
 		StartCoroutine (GotoNextScene ());

@@ -324,9 +324,6 @@ public class ROPopoutController : MonoBehaviour
             alertWindow.DOFade(1, 0.3f).SetUpdate(UpdateType.Normal, true);
         }
 
-        RectTransform rect = alertWindow.transform.GetComponent<RectTransform>();
-        Vector2 fromPos = Vector2.zero;
-
         if (_type == PopoutWindowAlertType.MessageDismissWithDelay)
         {
             // Reading time grows with length. For example, 40 characters stay 2.6 s and 100
@@ -368,10 +365,6 @@ public class ROPopoutController : MonoBehaviour
     /// </summary>
     public IEnumerator Dismiss()
     {
-        RectTransform rect = alertWindow.transform.GetComponent<RectTransform>();
-        Vector2 fromPos = Vector2.zero;
-        Vector2 to = new Vector2(800, 0);
-
         if (_animType == PopoutWindowAnimType.NormalFadeInAndOut)
         {
             alertWindow.DOFade(0, 0.3f).SetUpdate(UpdateType.Normal, true);

@@ -53,7 +53,6 @@ public class ROWindowsHelper : MonoBehaviour
         // SetUpdate(true) runs the tween on unscaled time, so the fade still plays while the game
         // is paused with timeScale 0.
         menu.GetComponent<CanvasGroup>().DOFade(1f, 0.2f).SetUpdate(isIndependentUpdate);
-        Vector3 tempScale = Vector3.one;
         if (menu.GetComponent<ROLayoutAdjuster>())
         {
             ROHelper.ScaleByScreenRatio(menu);
@@ -63,7 +62,7 @@ public class ROWindowsHelper : MonoBehaviour
             menu.transform.localScale = Vector3.one;
         }
         // The pop grows from zero to the scale set above, so ROLayoutAdjuster's screen ratio stays.
-        tempScale = menu.transform.localScale;
+        Vector3 tempScale = menu.transform.localScale;
         menu.transform.localScale = new Vector3(0, 0, 0);
         menu.transform.DOScale(tempScale, 0.3f).SetEase(Ease.OutBack).SetUpdate(isIndependentUpdate);
 

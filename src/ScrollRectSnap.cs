@@ -40,9 +40,8 @@ public class ScrollRectSnap : MonoBehaviour {
 		if (LerpH) {
 			// The lerp factor scales with elasticity and frame time; if it reaches 1 the content
 			// jumps straight to the target.
-			Vector3 to = new Vector3(Mathf.Lerp(scroll.content.transform.localPosition.x, targetH,  70 * scroll.elasticity * Time.deltaTime), 0, 0);
 			Vector3 pos = scroll.content.transform.localPosition;
-			pos.x = to.x;
+			pos.x = Mathf.Lerp(scroll.content.transform.localPosition.x, targetH,  70 * scroll.elasticity * Time.deltaTime);
 			scroll.content.localPosition = pos;
 		    
 			// Approximately may never hit exactly, so the 30-unit window below is what reliably
@@ -85,10 +84,8 @@ public class ScrollRectSnap : MonoBehaviour {
 		for (int i = 0, count = scroll.content.childCount; i < count; i++) {
 			Transform child = scroll.content.GetChild(i);
 			float to = 0.7f;
-			float to2 = 0.2f;
 			if (i == tarIndex) {
 				to = 1f;
-				to2 = 1f;
 			}
 
             float currentVelocity = 0.3f;
@@ -108,10 +105,6 @@ public class ScrollRectSnap : MonoBehaviour {
 		            child.localScale = new Vector3(to, to, 1);
 		        }
 		    }
-
-		    Image img = child.GetComponentInChildren<Image>();
-		    float currentAlphaVelocity = 0.3f;
-
 		}
 	}
 
