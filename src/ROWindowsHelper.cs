@@ -135,9 +135,9 @@ public class ROWindowsHelper : MonoBehaviour
         bl.sortingOrder = sortingOrder;
         
         RectTransform rect = blackLayer.GetComponent<RectTransform>();
-        // Fixed size in canvas units; with the 1.06 scale below it overfills the edges so no
-        // border shows.
-        rect.sizeDelta = new Vector2(1242, 2280);
+        // The UI screen size in canvas units; with the 1.06 scale below it overfills the edges so
+        // no border shows.
+        rect.sizeDelta = ROHelper.uiScreenSize;
         // Centres the layer on the parent, e.g. a 1242 by 2280 parent gives an anchored position
         // of 621, 1140.
         rect.anchoredPosition = parent.GetComponent<RectTransform>().sizeDelta/2;
