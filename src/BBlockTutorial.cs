@@ -338,10 +338,10 @@ public class BBlockTutorial : MonoBehaviour
 
             BUIController.Instance.grabRotater.gameObject.SetActive (true);
            
-            CanvasGroup seqGroup = rotateHintTransform.GetComponent<CanvasGroup>();
-            seqGroup.gameObject.SetActive (true);
-            seqGroup.alpha = 0;
-            DOTween.To (() => seqGroup.alpha, x => seqGroup.alpha = x, 1, 0.6f);
+            CanvasGroup rotateHintGroup = rotateHintTransform.GetComponent<CanvasGroup>();
+            rotateHintGroup.gameObject.SetActive (true);
+            rotateHintGroup.alpha = 0;
+            DOTween.To (() => rotateHintGroup.alpha, x => rotateHintGroup.alpha = x, 1, 0.6f);
             
 
             yield return new WaitForSeconds (.3f);
@@ -357,11 +357,11 @@ public class BBlockTutorial : MonoBehaviour
         else if (tutState == 9)
         {
             rotateText.DOFade (0, 0.6f);
-            CanvasGroup seqGroup = rotateHintTransform.GetComponent<CanvasGroup>();
+            CanvasGroup rotateHintGroup = rotateHintTransform.GetComponent<CanvasGroup>();
             // The object is turned off before its alpha tween, so the hint disappears at once and
             // the fade has no visible effect.
-            seqGroup.gameObject.SetActive (false);
-            DOTween.To (() => seqGroup.alpha, x => seqGroup.alpha = x, 0, 0.6f);
+            rotateHintGroup.gameObject.SetActive (false);
+            DOTween.To (() => rotateHintGroup.alpha, x => rotateHintGroup.alpha = x, 0, 0.6f);
 
             yield return new WaitForSeconds (0.6f);
             // Placing is turned on again for the second push. State 10 has no matching lock.

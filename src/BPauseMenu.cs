@@ -8,8 +8,8 @@ public class BPauseMenu : MonoBehaviour {
     public Transform pauseTextParent, howtoreadSteps;
     void Start () {
         // Only wider-than-tall canvas sizes recentre the pause title at the parent origin.
-        Vector2 vec2=ROHelper.GetUIRootCanvasSize(pauseTextParent.transform);
-        if(vec2.x>vec2.y){
+        Vector2 canvasSize=ROHelper.GetUIRootCanvasSize(pauseTextParent.transform);
+        if(canvasSize.x>canvasSize.y){
             pauseTextParent.transform.localPosition=new Vector3(0,0,0);
         }
         // Levels below 9 show the how-to-play steps; every other level hides them.

@@ -21,8 +21,8 @@ public class BSimpleLevelInfo {
         TextAsset textAsset = Resources.Load<TextAsset>("lv");
 
         object jsonStr = MiniJSON.Json.Deserialize(textAsset.text.Trim());
-        Dictionary<string, object> json2 = (Dictionary<string, object>)((List<object>)jsonStr)[0];
-        string levelMap = (string)json2["map"];
+        Dictionary<string, object> firstLevel = (Dictionary<string, object>)((List<object>)jsonStr)[0];
+        string levelMap = (string)firstLevel["map"];
         // Spaces and blank lines are removed so that character offsets map straight onto cells.
         levelMap = levelMap.Replace(" ", string.Empty);
         levelMap = levelMap.Replace("\n\n", "\n");
@@ -115,22 +115,22 @@ public class BSimpleLevelInfo {
     {
         List<BBoardItem> allItems = new List<BBoardItem>();
 
-        List<BBoardCell> list = new List<BBoardCell>();
-        list.Add(new BBoardCell(0, 0));
-        BBoardItem i = new BBoardItem(list.ToArray());
-        allItems.Add(i);
+        List<BBoardCell> singleCells = new List<BBoardCell>();
+        singleCells.Add(new BBoardCell(0, 0));
+        BBoardItem singleItem = new BBoardItem(singleCells.ToArray());
+        allItems.Add(singleItem);
 
-        List<BBoardCell> list2 = new List<BBoardCell>();
-        list2.Add(new BBoardCell(0, 0));
-        list2.Add(new BBoardCell(0, 1));
-        BBoardItem i2 = new BBoardItem(list2.ToArray());
-        allItems.Add(i2);
+        List<BBoardCell> verticalCells = new List<BBoardCell>();
+        verticalCells.Add(new BBoardCell(0, 0));
+        verticalCells.Add(new BBoardCell(0, 1));
+        BBoardItem verticalItem = new BBoardItem(verticalCells.ToArray());
+        allItems.Add(verticalItem);
 
-        List<BBoardCell> list3 = new List<BBoardCell>();
-        list3.Add(new BBoardCell(0, 0));
-        list3.Add(new BBoardCell(1, 0));
-        BBoardItem i3 = new BBoardItem(list3.ToArray());
-        allItems.Add(i3);
+        List<BBoardCell> horizontalCells = new List<BBoardCell>();
+        horizontalCells.Add(new BBoardCell(0, 0));
+        horizontalCells.Add(new BBoardCell(1, 0));
+        BBoardItem horizontalItem = new BBoardItem(horizontalCells.ToArray());
+        allItems.Add(horizontalItem);
 
         return allItems[Random.Range(0, allItems.Count)];
 
