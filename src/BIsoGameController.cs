@@ -59,7 +59,7 @@ public class BIsoGameController : MonoBehaviour {
         singleW = BgBounds.extents.x*2 / board.boardWidth;
         singleH = BgBounds.extents.y*2 / board.boardHeight;
 
-        arrowsBoxes = new List<Transform>(); ;
+        arrowsBoxes = new List<Transform>();
         Bounds boardBottomBounds = boardBgBottom.GetComponent<Renderer>().bounds;
         // Walks a ring one cell outside the board; the four corners are skipped because a push
         // from a corner has no row or column.

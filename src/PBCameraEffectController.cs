@@ -43,7 +43,7 @@ public class PBCameraEffectController : MonoBehaviour
 		Random.seed = v;
 		int rand = Random.Range( 0, 25 );
 
-		vin.Filter = (Vintage.InstragramFilter)(rand);
+		vin.Filter = (Vintage.InstragramFilter)rand;
 		vin.Amount = Random.Range( 0.2f, 0.5f );
 
 
