@@ -14,7 +14,7 @@ namespace Tests
         void CamAngleChanged() { count++; }
     }
 
-    // Jobs 9-14 and 41: the level ("chessboard") scene.
+    // The level ("chessboard") scene.
     public class LevelSceneTests : EngineTest
     {
         BCameraPan pan;

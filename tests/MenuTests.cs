@@ -21,7 +21,7 @@ namespace Tests
         void REC_ScrollRectChangeToIndex(NotificationCenter.Notification n) { posted.Add((int)n.data["index"]); }
     }
 
-    // Jobs 1-8 of JOBS.md: start and menus.
+    // The start and the menus.
     public class MenuTests : EngineTest
     {
         static void RegisterSplash() => EngineHost.RegisterScene("Splash", 0, () => Scenes.BuildSplash());

@@ -9,7 +9,7 @@ namespace Tests
 {
     public class BloomStandIn : MonoBehaviour { }
 
-    // JOBS.md jobs 15-21.
+    // The tutorial and the level styles.
     public class TutorialStyleTests : EngineTest
     {
         BChessGameController game; BUIController ui; BCameraPan pan; BHintArea hints; Transform canvas;

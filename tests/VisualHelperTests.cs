@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 25 and 33-40: iso board, visual helpers and the helpers they rest on.
+    // The iso board, the visual helpers and the helpers they rest on.
     public class VisualHelperTests : EngineTest
     {
         static void Near(float e, float a, float tol = 1e-3f) { Assert.InRange(a, e - tol, e + tol); }
@@ -262,7 +262,7 @@ namespace Tests
 
         // the bounds, canvas, path and shuffle helpers that the grab placer, tutorial, arrow and styles rest on
         [Fact]
-        public void GeometryHelpersTheJobsRestOn()
+        public void BoundsCanvasPathAndShuffleHelpers()
         {
             Transform t = New("Box").transform;
             t.position = new Vector3(10, 0, 0);
