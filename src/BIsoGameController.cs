@@ -32,8 +32,8 @@ public class BIsoGameController : MonoBehaviour {
 
     void Start () {
         // One width per turn; the index wraps, so the sequence repeats.
-        int[] a = { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
-        grabBoxWidthSequence = new List<int>(a);
+        int[] widths = { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
+        grabBoxWidthSequence = new List<int>(widths);
         testboxes = new List<Transform>();
         board = new BBoard();
         board.GenBoard();
